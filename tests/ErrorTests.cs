@@ -13,12 +13,6 @@ namespace NorthStar_DoMain.Tests
         const string Item = "ORD1-000001";
         readonly NS_Service service = new NS_Service();
 
-        static void Refused(string result, string message)
-        {
-            Assert.Contains(message, result);
-            Assert.EndsWith("ee", result);
-        }
-
         /// <summary>
         /// Step 1 of the item finished and step 2 started, by ann (100).
         /// </summary>
@@ -35,7 +29,7 @@ namespace NorthStar_DoMain.Tests
             db.NS_Info.Add(new NS_Info { Barcode = Item, StepTypeID = 1, StepID = 1, Statue = 0, CreateDate = DateTime.Now });
             db.SaveChanges();
             AtStepTwo();
-            Refused(service.Update_NS_OperateByTransport("ORD1-000002", 1, 1, 100), "请扫描正确的条码");
+            OperateTests.Refused(service.Update_NS_OperateByTransport("ORD1-000002", 1, 1, 100), "请扫描正确的条码");
 
             Assert.Contains("已取件", service.Update_NS_OperateByTransport(Item, 1, 1, 101));
             Assert.Equal("101", Db.Operate(Item, 1).TransporUser);
@@ -61,7 +55,7 @@ namespace NorthStar_DoMain.Tests
             var info = db.NS_Info.Single();
             Assert.Equal(0, info.Statue);
             Assert.Equal("[ann]异常呼叫", info.MsgTitle);
-            Refused(service.Error_NS_OperateByOperate(Item, 1, 2, 100), "5分钟内请勿多次呼叫");
+            OperateTests.Refused(service.Error_NS_OperateByOperate(Item, 1, 2, 100), "5分钟内请勿多次呼叫");
 
             error.ErrorDataCreate = DateTime.Now.AddMinutes(-6);
             db.SaveChanges();
@@ -74,9 +68,9 @@ namespace NorthStar_DoMain.Tests
         {
             Db.Line(2, Item);
             AtStepTwo();
-            Refused(service.Error_NS_OperateByOperate(Item, 1, 1, 100), "工序已完成");
-            Refused(service.Error_NS_OperateByOperate("ORD1-000009", 1, 2, 100), "工序尚未开始");
-            Refused(service.Error_NS_OperateByOperate(Item, 1, 2, 999), "没有此员工编号");
+            OperateTests.Refused(service.Error_NS_OperateByOperate(Item, 1, 1, 100), "工序已完成");
+            OperateTests.Refused(service.Error_NS_OperateByOperate("ORD1-000009", 1, 2, 100), "工序尚未开始");
+            OperateTests.Refused(service.Error_NS_OperateByOperate(Item, 1, 2, 999), "没有此员工编号");
             Assert.Empty(new OBTARA_NorthStarEntities().NS_Info);
         }
 

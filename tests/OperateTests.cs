@@ -13,7 +13,10 @@ namespace NorthStar_DoMain.Tests
         const string Item = "ORD1-000001";
         readonly NS_Service service = new NS_Service();
 
-        static void Refused(string result, string message)
+        /// <summary>
+        /// A refusal: the message, and "ee" at its end.
+        /// </summary>
+        internal static void Refused(string result, string message)
         {
             Assert.Contains(message, result);
             Assert.EndsWith("ee", result);
