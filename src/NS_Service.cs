@@ -216,7 +216,11 @@ namespace NorthStar_DoMain
                 else
                 {
 
-                    if (operateModelFLAG.OperateEndDate != null)
+                    if (operateModelFLAG == null)
+                    {
+                        return stepModel.StepName + ":尚未派单,扫描无效ee";
+                    }
+                    else if (operateModelFLAG.OperateEndDate != null)
                     {
                         return "请勿重复扫描,本工序已完成：[" + QrCodeScheme + "] " + DateTime.Now.ToString() + "ee";
                     }

@@ -75,6 +75,12 @@ namespace NorthStar_DoMain.Tests
             Refused(Scan(3), "条码关联类别错误");
             Refused(Scan(1, 100, "ORD1-000009"), "尚未派单");
             Assert.Null(Db.Operate(Item, 1).OperateStartDate);
+
+            db.NS_Operate.Remove(db.NS_Operate.Single(s => s.Barcode == Item && s.StepID == 2));
+            db.SaveChanges();
+            Scan(1);
+            Scan(1);
+            Refused(Scan(2), "尚未派单");
         }
 
         [Fact]
