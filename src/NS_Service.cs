@@ -380,11 +380,12 @@ namespace NorthStar_DoMain
         public string Error_NS_OperateByOperate_Order(string OrderNo, int StepTypeID, int StepID, int OperateUser)
         {
             OBTARA_NorthStarEntities Ctx = new OBTARA_NorthStarEntities();
-            string Barcode = "";
+            string Barcode = OrderNo;
             if (OrderNo.Length < 20)
             {
                 var barcodeModel = Ctx.NS_Barcode.Where(s => s.OrderNo == OrderNo).FirstOrDefault();
-                Barcode = barcodeModel.Barcode;
+                if (barcodeModel != null)
+                    Barcode = barcodeModel.Barcode;
             }
 
             var model = Ctx.NS_Account.Where(s => s.AccountNo == OperateUser).FirstOrDefault();
@@ -571,11 +572,12 @@ namespace NorthStar_DoMain
         public string Error_NS_ErroUpdate_Order(string OrderNo, int StepTypeID, int StepID, int OperateUser)
         {
             OBTARA_NorthStarEntities Ctx = new OBTARA_NorthStarEntities();
-            string Barcode = "";
+            string Barcode = OrderNo;
             if (OrderNo.Length < 20)
             {
                 var barcodeModel = Ctx.NS_Barcode.Where(s => s.OrderNo == OrderNo).FirstOrDefault();
-                Barcode = barcodeModel.Barcode;
+                if (barcodeModel != null)
+                    Barcode = barcodeModel.Barcode;
             }
             var model = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && s.ErrorStepTypeID == StepTypeID && s.ErrorStepID == StepID && (s.ErrorState == 0 || s.ErrorState == 1)).FirstOrDefault();
             var operateList = Ctx.NS_Operate.Where(s => s.Barcode == Barcode && s.StepTypeID == StepTypeID && s.StepID == StepID);

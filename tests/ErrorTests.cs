@@ -84,6 +84,7 @@ namespace NorthStar_DoMain.Tests
             var error = new OBTARA_NorthStarEntities().NS_Error.Single(e => e.ErrorUser == "ann");
             Assert.Equal(Item, error.ErrorBarcode);
             Assert.Equal("ORD1", error.ErrorOrderNo);
+            OperateTests.Refused(service.Error_NS_OperateByOperate_Order("ORD9", 1, 2, 100), "订单尚未开始");
         }
 
         [Fact]
@@ -120,6 +121,7 @@ namespace NorthStar_DoMain.Tests
 
             Assert.Contains("开始处理异常", service.Error_NS_ErroUpdate_Order("ORD1", 1, 2, 100));
             Assert.Equal(1, new OBTARA_NorthStarEntities().NS_Error.Single(e => e.ErrorUser == "ann").ErrorState);
+            Assert.Contains("暂无异常需要处理", service.Error_NS_ErroUpdate_Order("ORD9", 1, 2, 100));
         }
 
         [Fact]
