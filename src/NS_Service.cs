@@ -601,7 +601,7 @@ namespace NorthStar_DoMain
                         }
 
                     }
-                    Ctx.SaveChangesAsync();
+                    Ctx.SaveChanges();
                     return "开始处理异常 " + DateTime.Now.ToString() + "gg0";
                 }
                 else if (model.ErrorState == 1)
@@ -619,7 +619,7 @@ namespace NorthStar_DoMain
                             deviceModel.DeviceMsg = "异常处理完毕";
                         }
                     }
-                    Ctx.SaveChangesAsync();
+                    Ctx.SaveChanges();
                     return "异常处理完毕 " + DateTime.Now.ToString() + "gg0";
                 }
                 else
@@ -658,7 +658,7 @@ namespace NorthStar_DoMain
                         }
 
                     }
-                    Ctx.SaveChangesAsync();
+                    Ctx.SaveChanges();
                     return "开始处理异常 " + DateTime.Now.ToString() + "gg0";
                 }
                 else if (model.ErrorState == 1)
@@ -676,7 +676,7 @@ namespace NorthStar_DoMain
                             deviceModel.DeviceMsg = "异常处理完毕";
                         }
                     }
-                    Ctx.SaveChangesAsync();
+                    Ctx.SaveChanges();
                     return "异常处理完毕 " + DateTime.Now.ToString() + "gg0";
                 }
                 else
