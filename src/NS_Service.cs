@@ -608,7 +608,7 @@ namespace NorthStar_DoMain
                 {
                     model.ScanDataEnd = DateTime.Now;
                     model.ErrorState = 2;
-                    model.ErrorContent = "[" + Barcode + "] 已处理(" + operateModel.StepName + "),耗时[" + (DateTime.Now - model.ScanDataAdd).Value.Minutes + "]分钟";
+                    model.ErrorContent = "[" + Barcode + "] 已处理(" + operateModel.StepName + "),耗时[" + (int)(DateTime.Now - model.ScanDataAdd).Value.TotalMinutes + "]分钟";
                     var infoModel = Ctx.NS_Info.Where(s => s.Barcode == Barcode && s.StepTypeID == StepTypeID && s.StepID == StepID && s.Statue == 1).FirstOrDefault();
                     if (infoModel != null)
                     {
@@ -665,7 +665,7 @@ namespace NorthStar_DoMain
                 {
                     model.ScanDataEnd = DateTime.Now;
                     model.ErrorState = 2;
-                    model.ErrorContent = "[" + Barcode + "] 已处理(" + operateModel.StepName + "),耗时[" + (DateTime.Now - model.ScanDataAdd).Value.Minutes + "]分钟";
+                    model.ErrorContent = "[" + Barcode + "] 已处理(" + operateModel.StepName + "),耗时[" + (int)(DateTime.Now - model.ScanDataAdd).Value.TotalMinutes + "]分钟";
                     var infoModel = Ctx.NS_Info.Where(s => s.Barcode == Barcode && s.StepTypeID == StepTypeID && s.StepID == StepID && s.Statue == 1).FirstOrDefault();
                     if (infoModel != null)
                     {
