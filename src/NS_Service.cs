@@ -544,7 +544,7 @@ namespace NorthStar_DoMain
         {
             OBTARA_NorthStarEntities Ctx = new OBTARA_NorthStarEntities();
 
-            var list = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && (s.ErrorState == 1 || s.ErrorState == 4));
+            var list = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && (s.ErrorState == 1 || s.ErrorState == 4) && s.ErrorMainMark != true);
             if (list.Count() > 0)
             {
                 var model = list.FirstOrDefault();
@@ -579,7 +579,7 @@ namespace NorthStar_DoMain
                 if (barcodeModel != null)
                     Barcode = barcodeModel.Barcode;
             }
-            var model = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && s.ErrorStepTypeID == StepTypeID && s.ErrorStepID == StepID && (s.ErrorState == 0 || s.ErrorState == 1)).FirstOrDefault();
+            var model = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && s.ErrorStepTypeID == StepTypeID && s.ErrorStepID == StepID && (s.ErrorState == 0 || s.ErrorState == 1) && s.ErrorMainMark != true).FirstOrDefault();
             var operateList = Ctx.NS_Operate.Where(s => s.Barcode == Barcode && s.StepTypeID == StepTypeID && s.StepID == StepID);
             if (model != null && operateList.Count() > 0)
             {
@@ -636,7 +636,7 @@ namespace NorthStar_DoMain
         public string Error_NS_ErroUpdate(string Barcode, int StepTypeID, int StepID, int OperateUser)
         {
             OBTARA_NorthStarEntities Ctx = new OBTARA_NorthStarEntities();
-            var model = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && s.ErrorStepTypeID == StepTypeID && s.ErrorStepID == StepID && (s.ErrorState == 0 || s.ErrorState == 1)).FirstOrDefault();
+            var model = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && s.ErrorStepTypeID == StepTypeID && s.ErrorStepID == StepID && (s.ErrorState == 0 || s.ErrorState == 1) && s.ErrorMainMark != true).FirstOrDefault();
             var operateList = Ctx.NS_Operate.Where(s => s.Barcode == Barcode && s.StepTypeID == StepTypeID && s.StepID == StepID);
             if (model != null && operateList.Count() > 0)
             {

@@ -125,6 +125,20 @@ namespace NorthStar_DoMain.Tests
         }
 
         [Fact]
+        public void An_error_at_the_first_step_is_handled_and_shelved_apart_from_the_order_row()
+        {
+            Db.Line(2, Item);
+            service.Update_NS_OperateByOperate(Item, 1, 1, 100);
+            service.Error_NS_OperateByOperate(Item, 1, 1, 100);
+
+            Assert.Contains("开始处理异常", service.Error_NS_ErroUpdate(Item, 1, 1, 100));
+            Assert.Contains("异常搁置开始", service.Error_NS_ErroUpdateByShelvedDate(Item, 1, 1, 100));
+            var db = new OBTARA_NorthStarEntities();
+            Assert.Equal(4, db.NS_Error.Single(e => e.ErrorUser == "ann").ErrorState);
+            Assert.Equal(1, db.NS_Error.Single(e => e.ErrorMainMark == true).ErrorState);
+        }
+
+        [Fact]
         public void Shelving_an_error_in_handling_starts_and_ends()
         {
             var db = Db.Fresh();
