@@ -16,16 +16,18 @@ namespace NorthStar_DoMain
         /// <returns></returns>
         public bool AddPhoto(string DeviceNo, string ImageName, string ImagePath, DateTime CreateDate)
         {
-            OBTARA_NorthStarEntities OPE = new OBTARA_NorthStarEntities();
-            OPE.NS_Photo.Add(new NS_Photo()
+            using (OBTARA_NorthStarEntities OPE = new OBTARA_NorthStarEntities())
             {
-                DeviceNo = DeviceNo,
-                ImageName = ImageName,
-                ImagePath = ImagePath,
-                CreateDate = CreateDate
-            });
+                OPE.NS_Photo.Add(new NS_Photo()
+                {
+                    DeviceNo = DeviceNo,
+                    ImageName = ImageName,
+                    ImagePath = ImagePath,
+                    CreateDate = CreateDate
+                });
 
-            return OPE.SaveChanges() > 0;
+                return OPE.SaveChanges() > 0;
+            }
         }
     }
 }
