@@ -1,11 +1,7 @@
 using NorthStar_DoMain.Data;
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
-using System.Data.Entity.Core.Objects;
 using System.Linq;
-using System.Security.Cryptography;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace NorthStar_DoMain
 {
@@ -134,7 +130,7 @@ namespace NorthStar_DoMain
                 }
                 else if (operateModelA.OperateStartDate != null && operateModelA.OperateEndDate != null)
                 {
-                    return stepModel.StepTypeName + stepModel.StepName + "请勿重复扫描：[" + QrCodeScheme + "] " + DateTime.Now.ToString() + "ee"; ;
+                    return stepModel.StepTypeName + stepModel.StepName + "请勿重复扫描：[" + QrCodeScheme + "] " + DateTime.Now.ToString() + "ee";
                 }
             }
             #endregion
@@ -196,7 +192,7 @@ namespace NorthStar_DoMain
                         if (stepModel.StepID == lastStep)
                         {
                             Ctx.SaveChanges();
-                            return (Update_NS_OperateByOperate(Barcode, StepTypeID, StepID, OperateUser));
+                            return Update_NS_OperateByOperate(Barcode, StepTypeID, StepID, OperateUser);
                         }
                         else
                         {
