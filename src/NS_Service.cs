@@ -134,17 +134,8 @@ namespace NorthStar_DoMain
                 }
             }
             #endregion
-            NS_Operate operateModel = null;
-            if((StepID-1) == 0)
-            {
-                StepID++;
-                operateModel = Ctx.NS_Operate.Where(s => s.StepID == (StepID - 1) && s.Barcode == Barcode).FirstOrDefault();
-                StepID--;
-            }
-            else
-            {
-                operateModel = Ctx.NS_Operate.Where(s => s.StepID == (StepID - 1) && s.Barcode == Barcode).FirstOrDefault();
-            }
+            int previousStepID = StepID == 1 ? StepID : StepID - 1;
+            NS_Operate operateModel = Ctx.NS_Operate.Where(s => s.StepID == previousStepID && s.Barcode == Barcode).FirstOrDefault();
             int timeout = (Ctx.NS_Operate.Where(s => s.StepID <= 4 && s.OperateEndDate != null && s.Barcode == Barcode).Count());
             if ((operateModel != null && operateModel.OperateEndDate != null) || (stepModel.IsConcurrency && timeout == 4))
             {
