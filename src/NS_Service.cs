@@ -136,8 +136,8 @@ namespace NorthStar_DoMain
             #endregion
             int previousStepID = StepID == 1 ? StepID : StepID - 1;
             NS_Operate operateModel = Ctx.NS_Operate.Where(s => s.StepID == previousStepID && s.Barcode == Barcode).FirstOrDefault();
-            int timeout = (Ctx.NS_Operate.Where(s => s.StepID <= 4 && s.OperateEndDate != null && s.Barcode == Barcode).Count());
-            if ((operateModel != null && operateModel.OperateEndDate != null) || (stepModel.IsConcurrency && timeout == 4))
+            int finishedFirstSteps = Ctx.NS_Operate.Where(s => s.StepID <= 4 && s.OperateEndDate != null && s.Barcode == Barcode).Count();
+            if ((operateModel != null && operateModel.OperateEndDate != null) || (stepModel.IsConcurrency && finishedFirstSteps == 4))
             {
                 #region 开始 结束
                 NS_Operate operateModelFLAG = Ctx.NS_Operate.Where(s => s.Barcode == Barcode && s.StepID == StepID).FirstOrDefault();
@@ -265,7 +265,7 @@ namespace NorthStar_DoMain
                                     orderModel.OrderEndDate = DateTime.Now;
                                 }
 
-                                var TimeOut = Update_NS_Barcode(Barcode, account.UserName);
+                                var productionMinutes = Update_NS_Barcode(Barcode, account.UserName);
                                 //添加异常
                                 Ctx.NS_Error.Add(new NS_Error()
                                 {
@@ -276,7 +276,7 @@ namespace NorthStar_DoMain
                                     ErrorBarcode = Barcode,
                                     ErrorState = 3,
                                     ErrorDataCreate = DateTime.Now,
-                                    ErrorContent = "[" + Barcode + "]全部工序已完成 耗时:[" + TimeOut + "]分钟"
+                                    ErrorContent = "[" + Barcode + "]全部工序已完成 耗时:[" + productionMinutes + "]分钟"
                                 });
 
                                 var Infos = Ctx.NS_Info.Where(s => s.Barcode == Barcode);
@@ -299,7 +299,7 @@ namespace NorthStar_DoMain
             else
             {
                 //领料/清点/清洗
-                if (timeout < 4)
+                if (finishedFirstSteps < 4)
                 {
                     return "领料/清点/清洗 工序未开始,请稍后再试" + DateTime.Now.ToString() + "ee";
                 }
@@ -684,25 +684,25 @@ namespace NorthStar_DoMain
         {
             OBTARA_NorthStarEntities Ctx = new OBTARA_NorthStarEntities();
             var barcodes = Ctx.NS_Barcode.Where(s => s.OrderNo == orderNo && s.StepTypeID == StepTypeID).ToList();
-            string i = "";
+            string message = "";
             NS_StepType stepTypeModel = null;
             if (barcodes.Count == 0)
-                i = "找不到此订单号:[" + orderNo + "] " + DateTime.Now.ToString() + "ee";
+                message = "找不到此订单号:[" + orderNo + "] " + DateTime.Now.ToString() + "ee";
             else
                 stepTypeModel = Ctx.NS_StepType.Where(s => s.ID == StepTypeID).FirstOrDefault();
             foreach (var item in barcodes)
             {
-                i = Update_NS_OperateByOperate(item.Barcode, StepTypeID, StepID, OperateUser);
-                if (i.Contains("ee"))
+                message = Update_NS_OperateByOperate(item.Barcode, StepTypeID, StepID, OperateUser);
+                if (message.Contains("ee"))
                 {
                     break;
                 }
             }
-            if (!i.Contains("ee") && i.Contains("开始"))
-                i = stepTypeModel.StepName + "开始" + barcodes.Count.ToString() + "台[" + orderNo + "] " + DateTime.Now.ToString() + "gg3";
-            else if (!i.Contains("ee") && i.Contains("完成"))
-                i = stepTypeModel.StepName + "完成" + barcodes.Count.ToString() + "台[" + orderNo + "] " + DateTime.Now.ToString() + "gg4";
-            return i;
+            if (!message.Contains("ee") && message.Contains("开始"))
+                message = stepTypeModel.StepName + "开始" + barcodes.Count.ToString() + "台[" + orderNo + "] " + DateTime.Now.ToString() + "gg3";
+            else if (!message.Contains("ee") && message.Contains("完成"))
+                message = stepTypeModel.StepName + "完成" + barcodes.Count.ToString() + "台[" + orderNo + "] " + DateTime.Now.ToString() + "gg4";
+            return message;
             #endregion
 
         }
@@ -710,9 +710,9 @@ namespace NorthStar_DoMain
         #region 错误
         public List<NS_Error> Error_NS_Error_All()
         {
-            var time1 = DateTime.Now.AddDays(-3);
+            var threeDaysAgo = DateTime.Now.AddDays(-3);
             OBTARA_NorthStarEntities Ctx = new OBTARA_NorthStarEntities();
-            return Ctx.NS_Error.Where(s => s.ErrorState == 0 || s.ErrorState == 1 || s.ErrorState == 4 || ((s.ErrorState == 2 || s.ErrorState == 3) && s.ErrorDataCreate > time1)).OrderByDescending(s => s.ErrorState).ThenBy(s => s.ErrorDataCreate).ToList();
+            return Ctx.NS_Error.Where(s => s.ErrorState == 0 || s.ErrorState == 1 || s.ErrorState == 4 || ((s.ErrorState == 2 || s.ErrorState == 3) && s.ErrorDataCreate > threeDaysAgo)).OrderByDescending(s => s.ErrorState).ThenBy(s => s.ErrorDataCreate).ToList();
         }
         public NS_Error Error_NS_Error_Top1()
         {
