@@ -401,8 +401,7 @@ namespace NorthStar_DoMain
             var errorModel = Ctx.NS_Error.Where(s => s.ErrorBarcode == Barcode && s.ErrorUser == model.UserName && (s.ErrorState == 0 || s.ErrorState == 1)).FirstOrDefault();
             if (errorModel == null)
             {
-                var errorDb = Ctx.NS_Error;
-                errorDb.Add(new NS_Error()
+                Ctx.NS_Error.Add(new NS_Error()
                 {
                     ErrorOrderNo = OrderNo,
                     ErrorUser = model.UserName,
@@ -477,8 +476,7 @@ namespace NorthStar_DoMain
             if (errorModel == null)
             {
                 var barcodeModel = Ctx.NS_Barcode.Where(s => s.Barcode == Barcode).FirstOrDefault();
-                var errorDb = Ctx.NS_Error;
-                errorDb.Add(new NS_Error()
+                Ctx.NS_Error.Add(new NS_Error()
                 {
                     ErrorOrderNo = barcodeModel.OrderNo,
                     ErrorUser = model.UserName,
@@ -703,9 +701,8 @@ namespace NorthStar_DoMain
             else if (!message.Contains("ee") && message.Contains("完成"))
                 message = stepTypeModel.StepName + "完成" + barcodes.Count.ToString() + "台[" + orderNo + "] " + DateTime.Now.ToString() + "gg4";
             return message;
-            #endregion
-
         }
+        #endregion
 
         #region 错误
         public List<NS_Error> Error_NS_Error_All()
