@@ -136,14 +136,14 @@ namespace NorthStar_DoMain
 
         public List<NS_StepType> get_NS_StepType()
         {
-            OBTARA_NorthStarEntities s = new OBTARA_NorthStarEntities();
-            return s.NS_StepType.ToList();
+            OBTARA_NorthStarEntities OPE = new OBTARA_NorthStarEntities();
+            return OPE.NS_StepType.ToList();
         }
 
         public List<NS_Step> get_NS_Step(int[] StepTypeID)
         {
-            OBTARA_NorthStarEntities s = new OBTARA_NorthStarEntities();
-            return s.NS_Step.Where(p => StepTypeID.Contains(p.StepTypeID)).ToList();
+            OBTARA_NorthStarEntities OPE = new OBTARA_NorthStarEntities();
+            return OPE.NS_Step.Where(s => StepTypeID.Contains(s.StepTypeID)).ToList();
         }
     }
 }
